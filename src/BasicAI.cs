@@ -2,6 +2,11 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+/// <summary>
+/// A state of BasicAI's brain: one of its state methods, run each frame while on top of the stack.
+/// </summary>
+public delegate void BrainState();
+
 [RequireComponent(typeof(Animator))]
 [RequireComponent(typeof(Rigidbody2D))]
 public class BasicAI : MonoBehaviour {

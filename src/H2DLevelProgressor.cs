@@ -26,9 +26,9 @@ public class H2DLevelProgressor : MonoBehaviour
         {
             if (saveData)
             {
-                H2DGameManager.instance.SaveData();
+                RC_GameManager.instance.SaveData();
             }
-            H2DGameManager.instance.GoToLevel(levelName);
+            RC_GameManager.instance.LoadScene(levelName);
         }
     }
 }

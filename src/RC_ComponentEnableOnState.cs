@@ -30,8 +30,8 @@ public class RC_ComponentEnableOnState : MonoBehaviour
 
     void OnStateChange(RC_GameManager.GameState current, RC_GameManager.GameState next)
     {
-        // Only a matching state sets the component; other states leave it as it is.
-        if (RC_GameManager.instance.CurrentGameState == state)
+        // Only entering the matching state sets the component; other states leave it as it is.
+        if (next == state)
         {
             component.enabled = enableComponent;
         }
