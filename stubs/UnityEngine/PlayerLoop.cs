@@ -199,13 +199,16 @@ namespace UnityEngine
 
 		internal static void EndOfFrame()
 		{
-			while (destroyQueue.Count > 0)
+			do
 			{
-				List<Object> queue = destroyQueue.Distinct().ToList();
-				destroyQueue.Clear();
-				foreach (Object o in queue) DestroyNow(o);
-			}
-			if (pendingScene != null) LoadPending();
+				while (destroyQueue.Count > 0)
+				{
+					List<Object> queue = destroyQueue.Distinct().ToList();
+					destroyQueue.Clear();
+					foreach (Object o in queue) DestroyNow(o);
+				}
+				if (pendingScene != null) LoadPending();
+			} while (destroyQueue.Count > 0);
 		}
 
 		static void DestroyNow(Object o)
