@@ -181,7 +181,7 @@ public class Phony : MonoBehaviour {
 
 	public GameObject PlaySound(PhonySound sound, Transform target, LatchMode latch = LatchMode.Static) {
 		if (sound != null) {
-			return PlaySoundParams (sound, latch, target, Vector3.zero);
+			return PlaySoundParams (sound, latch, target, target.position);
 		} else {
 			throw(new System.Exception ("The passed sound is null."));
 		}

@@ -49,7 +49,11 @@ namespace UnityEngine
 			oneShots.Clear();
 		}
 
-		public void Pause() { playing = false; }
+		public void Pause()
+		{
+			playing = false;
+			oneShots.Clear();
+		}
 
 		internal void Advance(float dt)
 		{
