@@ -63,7 +63,7 @@ public class LTDescr
 			started = true;
 			if (!hasFrom) from = read();
 		}
-		else passed += dt;
+		passed += dt;
 		float ratio = time <= 0f ? 1f : Math.Min(passed / time, 1f), k = Ease(ease, ratio);
 		float[] value = from.Select((f, i) => f + (to[i] - f) * k).ToArray();
 		write?.Invoke(value);
