@@ -38,6 +38,8 @@ public class RC_GameScreenManager : MonoBehaviour
 				// Kept across scene loads so the state change subscription below keeps working.
 				DontDestroyOnLoad(_instance.gameObject);
 				print("LISTENING");
+				// Awake has usually subscribed already, so drop that subscription to keep exactly one.
+				RC_GameManager.OnGameStateChanged -= _instance.OnScreenStateChanged;
 				RC_GameManager.OnGameStateChanged += _instance.OnScreenStateChanged;
 			}
 			return _instance;
