@@ -8,9 +8,10 @@ using UnityEngine.UI;
 using UnityStandardAssets.Utility;
 using State = RC_GameManager.GameState;
 
-static class Program
+/// <summary>Unity's part for the jam game; its scene builders serve the tests too.</summary>
+public static class Program
 {
-	const string Arena = "Arena";
+	public const string Arena = "Arena";
 
 	static void Main()
 	{
@@ -84,7 +85,7 @@ static class Program
 		return go.AddComponent<T>();
 	}
 
-	static void BuildMainMenu()
+	public static void BuildMainMenu()
 	{
 		Add<RC_GameManager>("GameManager").startState = State.MainMenu;
 		var menu = Add<RC_GameScreenTransitioner>("MainMenuScreen");
@@ -95,7 +96,7 @@ static class Program
 		levels.levelNames = new[] { Arena };
 	}
 
-	static void BuildArena()
+	public static void BuildArena()
 	{
 		Add<RC_StateOnEnable>("Begin").state = State.PlayingBegin;
 		var countdown = Add<RC_ScreenCountdown>("PlayingBeginScreen");
@@ -146,7 +147,7 @@ static class Program
 		return new Phony.PhonySound { id = id, clip = AudioClip.Create(id, 22050, 1, 44100, false) };
 	}
 
-	static GameObject Player(string name, bool isPlayer1, Vector3 position)
+	public static GameObject Player(string name, bool isPlayer1, Vector3 position)
 	{
 		var controller = Add<GGJ_CharacterController>(name);
 		GameObject player = controller.gameObject;
@@ -172,7 +173,7 @@ static class Program
 		return player;
 	}
 
-	static GameObject Item(string id)
+	public static GameObject Item(string id)
 	{
 		var item = Add<RC_Collectable2D>(id);
 		item.id = id;
