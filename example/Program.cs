@@ -23,6 +23,9 @@ public static class Program
 		Press(KeyCode.RightArrow);
 		RunUntil(() => RC_GameManager.instance.CurrentGameState == State.Playing);
 		PlayRound();
+		RunUntil(() => GameObject.Find("Player2").transform.childCount == 0);
+		PlayerLoop.Frame();
+		Console.WriteLine("[example] player 2 explodes");
 		RunUntil(() => RC_GameManager.instance.CurrentGameState == State.MainMenu && SceneManager.GetSceneByName("MainMenu").isLoaded);
 		PlayerLoop.Run(60);
 		Console.WriteLine("[example] round over, back in " + RC_GameManager.instance.CurrentGameState);

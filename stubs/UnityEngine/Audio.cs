@@ -71,7 +71,6 @@ namespace UnityEngine.Audio
 	public class AudioMixerGroup : Object
 	{
 		internal string path;
-		public AudioMixer audioMixer { get; internal set; }
 	}
 
 	/// <summary>A mixer with a Master group and, under it, the groups named when it is made.</summary>
@@ -84,7 +83,7 @@ namespace UnityEngine.Audio
 		{
 			this.name = name;
 			foreach (string group in new[] { "Master" }.Concat(groupNames))
-				groups.Add(new AudioMixerGroup { name = group, path = group == "Master" ? group : "Master/" + group, audioMixer = this });
+				groups.Add(new AudioMixerGroup { name = group, path = group == "Master" ? group : "Master/" + group });
 		}
 
 		public AudioMixerGroup[] FindMatchingGroups(string subPath)

@@ -159,14 +159,12 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public GameObject gameObject;
-		public Collider2D collider;
 		public ContactPoint2D[] contacts;
 	}
 
 	public class Collision
 	{
 		public GameObject gameObject;
-		public Collider collider;
 	}
 
 	public struct RaycastHit2D
@@ -269,9 +267,9 @@ namespace UnityEngine
 				Shape s = ((Collider2D)self).shape, o = ((Collider2D)other).shape;
 				Vector3 d = s.c - o.c, overlap = s.Extent + o.Extent - new Vector3(Math.Abs(d.x), Math.Abs(d.y), 0);
 				var normal = overlap.x < overlap.y ? new Vector2(Math.Sign(d.x), 0) : new Vector2(0, Math.Sign(d.y));
-				arg = new Collision2D { gameObject = (otherBody ?? other).gameObject, collider = (Collider2D)other, contacts = new[] { new ContactPoint2D { normal = normal } } };
+				arg = new Collision2D { gameObject = (otherBody ?? other).gameObject, contacts = new[] { new ContactPoint2D { normal = normal } } };
 			}
-			else if (!trigger) arg = new Collision { gameObject = (otherBody ?? other).gameObject, collider = (Collider)other };
+			else if (!trigger) arg = new Collision { gameObject = (otherBody ?? other).gameObject };
 			World.Send(self.gameObject, message, arg);
 			if (body != null && body.gameObject != self.gameObject) World.Send(body.gameObject, message, arg);
 		}

@@ -300,7 +300,7 @@ namespace UnityEngine
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType)
-						&& (t.Namespace == null || t.Namespace != "UnityEngine" || typeof(Component).IsAssignableFrom(t) == false))
+						&& (t.Namespace == null || !t.Namespace.StartsWith("UnityEngine")))
 						yield return f;
 		}
 
