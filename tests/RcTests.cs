@@ -126,6 +126,7 @@ public class RcTests : World
 	{
 		RC_GameScreen menu = null, options = null;
 		CanvasGroup group = null;
+		Image shop = null;
 		var events = new List<string>();
 		Load(() =>
 		{
@@ -135,6 +136,9 @@ public class RcTests : World
 			options.TransitionInType = RC_GameScreen.TransitionType.FadeInUI;
 			options.TransitionOutType = RC_GameScreen.TransitionType.FadeOutUI;
 			options.UIGroup = group = Add<CanvasGroup>("Group", options.transform);
+			shop = Screen("Shop", State.Shopping).gameObject.AddComponent<Image>();
+			shop.gameObject.AddComponent<RectTransform>();
+			shop.GetComponent<RC_GameScreen>().TransitionInType = RC_GameScreen.TransitionType.FadeInImageUI;
 		});
 		options.OnWillShow += () => events.Add("will " + group.alpha);
 		options.OnDidShow += () => events.Add("did " + group.alpha);
@@ -154,6 +158,11 @@ public class RcTests : World
 		Run(0.6f);
 		Assert.Equal(0, group.alpha);
 		Assert.False(options.gameObject.activeSelf || menu.gameObject.activeSelf);
+		RC_GameScreenManager.Instance.GoToShopping();
+		Run(0.3f);
+		Assert.InRange(shop.color.a, 0.1f, 0.9f);
+		Run(0.3f);
+		Assert.Equal(1, shop.color.a);
 		Assert.Contains("Application.Quit", Output(RC_GameScreenManager.Instance.QuitGame));
 	}
 
