@@ -6,15 +6,16 @@ using Xunit;
 public class H2DTests : World
 {
 	/// <summary>A ground box on the Land layer with a character standing on it, its ground check at its feet.</summary>
-	static T OnGround<T>() where T : Component
+	static H2DCharacterController OnGround()
 	{
 		var ground = Add<BoxCollider2D>("Ground", null, 0, -1);
 		ground.size = new Vector2(40, 1);
 		ground.gameObject.layer = LayerMask.NameToLayer("Land");
-		var character = Add<T>("Hero");
-		character.gameObject.AddComponent<AudioSource>();
-		Add<Transform>("Feet", character.transform, 0, -0.6f);
-		return character;
+		var hero = Add<H2DCharacterController>("Hero");
+		hero.gameObject.AddComponent<AudioSource>();
+		hero.groundCheck = Add<Transform>("Feet", hero.transform, 0, -0.6f);
+		hero.whatIsGround = 1 << LayerMask.NameToLayer("Land");
+		return hero;
 	}
 
 	static Vector2 Velocity(Component c) { return c.GetComponent<Rigidbody2D>().velocity; }
@@ -25,9 +26,7 @@ public class H2DTests : World
 		H2DCharacterController hero = null;
 		Load(() =>
 		{
-			hero = OnGround<H2DCharacterController>();
-			hero.groundCheck = hero.transform.GetChild(0);
-			hero.whatIsGround = 1 << LayerMask.NameToLayer("Land");
+			hero = OnGround();
 			hero.canRun = true;
 		});
 		Input.SetAxis("Horizontal", 1);
@@ -51,9 +50,7 @@ public class H2DTests : World
 		H2DCharacterController hero = null;
 		Load(() =>
 		{
-			hero = OnGround<H2DCharacterController>();
-			hero.groundCheck = hero.transform.GetChild(0);
-			hero.whatIsGround = 1 << LayerMask.NameToLayer("Land");
+			hero = OnGround();
 			hero.airMovement = H2DCharacterController.InAirMovementType.SetForce;
 			hero.airJumpsAllowed = 2;
 			hero.jumpSound = Clip(1);
