@@ -66,7 +66,6 @@ namespace UnityEngine
 			World.invokes.Clear();
 			World.fixedTime = 0;
 			World.activeScene = "";
-			World.pendingScene = null;
 			SceneManager.Reset();
 			Input.Reset();
 			Physics2D.Reset();
