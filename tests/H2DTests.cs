@@ -77,6 +77,21 @@ public class H2DTests : World
 	}
 
 	[Fact]
+	public void WithNoAirMovementAnAirborneCharacterNeitherSteersNorTurns()
+	{
+		H2DCharacterController hero = null;
+		Load(() => { hero = OnGround(); hero.airMovement = H2DCharacterController.InAirMovementType.None; });
+		Run(0.1f);
+		Input.SetButton("Jump", true);
+		PlayerLoop.Run(3);
+		Vector2 leaving = Velocity(hero);
+		Input.SetAxis("Horizontal", -1);
+		Run(0.2f);
+		Assert.Equal(leaving, Velocity(hero));
+		Assert.True(hero.transform.localScale.x > 0);
+	}
+
+	[Fact]
 	public void HitsShowOnTheHudDeathSpawnsTheBodyTheCameraFollowsAndReloadsTheLevel()
 	{
 		H2DCharacterStats stats = null;
