@@ -139,9 +139,10 @@ public class LeanTween
 	static LTDescr Axis(GameObject obj, float to, float time, int axis, bool local)
 	{
 		Transform t = obj.transform;
-		return Add(obj, time, F(to), () => F((local ? t.localPosition : t.position) is Vector3 p ? (axis == 0 ? p.x : axis == 1 ? p.y : p.z) : 0), v =>
+		Func<Vector3> get = () => local ? t.localPosition : t.position;
+		return Add(obj, time, F(to), () => F(axis == 0 ? get().x : axis == 1 ? get().y : get().z), v =>
 		{
-			Vector3 p = local ? t.localPosition : t.position;
+			Vector3 p = get();
 			if (axis == 0) p.x = v[0]; else if (axis == 1) p.y = v[0]; else p.z = v[0];
 			if (local) t.localPosition = p; else t.position = p;
 		});
