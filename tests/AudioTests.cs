@@ -185,8 +185,7 @@ public class AudioTests : World
 			sensor.onTrigger = true;
 			sensor.referenceSound = "Hum";
 			sensor.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
-			body = Add<Rigidbody2D>("Body", null, 5, 0);
-			body.gameObject.AddComponent<BoxCollider2D>();
+			body = Body("Body", 5);
 		});
 		body.transform.position = Vector3.zero;
 		Run(0.1f);
@@ -208,8 +207,7 @@ public class AudioTests : World
 			music.onEnable = music.onTriggerExit = true;
 			music.referenceTrack = "Battle";
 			music.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
-			body = Add<Rigidbody2D>("Body", null, 5, 0);
-			body.gameObject.AddComponent<BoxCollider2D>();
+			body = Body("Body", 5);
 		});
 		Assert.Null(phony.FindChannel("Battle"));
 		Run(0.25f);
@@ -283,8 +281,7 @@ public class AudioTests : World
 			solid.gameObject.AddComponent<BoxCollider>().isTrigger = true;
 			Set(solid, "mode", PlayOnHit3DEvent.Hit3DEventMode.OnTriggerEnter);
 			foreach (AudioSource s in new Component[] { flat, solid }.Select(c => c.GetComponent<AudioSource>())) s.clip = Clip(5);
-			body = Add<Rigidbody2D>("Body", null, 9, 0);
-			body.gameObject.AddComponent<BoxCollider2D>();
+			body = Body("Body", 9);
 			ball = Add<Rigidbody>("Ball", null, 9, 0);
 			ball.gameObject.AddComponent<SphereCollider>();
 		});
@@ -386,8 +383,7 @@ public class AudioTests : World
 			events.onEnableEvent.soundName = events.onDestroyedEvent.soundName = "hurt";
 			events.onTriggerEvent = new H2DSoundEvent.SoundEvent { soundName = "hurt", loop = true };
 			events.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
-			body = Add<Rigidbody2D>("Body", null, 5, 0);
-			body.gameObject.AddComponent<BoxCollider2D>();
+			body = Body("Body", 5);
 		});
 		AudioSource own = events.GetComponent<AudioSource>();
 		Assert.True(own.isPlaying);

@@ -214,9 +214,8 @@ public class H2DTests : World
 			var exit = Add<H2DLevelProgressor>("Exit");
 			exit.levelName = "Level2";
 			exit.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
-			player = Add<Rigidbody2D>("Player", null, 5, 0);
+			player = Body("Player", 5);
 			player.tag = "Player";
-			player.gameObject.AddComponent<BoxCollider2D>();
 		});
 		player.transform.position = Vector3.zero;
 		Assert.Contains("TODO Save Data", Output(() => Run(0.1f)));

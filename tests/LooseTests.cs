@@ -6,13 +6,6 @@ using Xunit;
 
 public class LooseTests : World
 {
-	static Rigidbody2D Body(string name, float x, float y = 0)
-	{
-		var body = Add<Rigidbody2D>(name, null, x, y);
-		body.gameObject.AddComponent<BoxCollider2D>();
-		return body;
-	}
-
 	[Fact]
 	public void AnimatorSpeedFollowsTheBodyUntilTheThreshold()
 	{

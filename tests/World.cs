@@ -33,6 +33,14 @@ public abstract class World
 		return go.AddComponent<T>();
 	}
 
+	/// <summary>A moving body with a box collider.</summary>
+	protected static Rigidbody2D Body(string name, float x, float y = 0)
+	{
+		var body = Add<Rigidbody2D>(name, null, x, y);
+		body.gameObject.AddComponent<BoxCollider2D>();
+		return body;
+	}
+
 	protected static AudioClip Clip(float seconds) { return AudioClip.Create("clip", (int)(seconds * 1000), 1, 1000, false); }
 	protected static void Run(float seconds) { PlayerLoop.Run((int)Math.Round(seconds * 60)); }
 
