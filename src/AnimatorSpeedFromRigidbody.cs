@@ -20,8 +20,8 @@ public class AnimatorSpeedFromRigidbody : MonoBehaviour {
  
     void Update () {
         float speed = rb.velocity.magnitude;
-        // Above the threshold the animation freezes rather than speeding up; e.g. speed 10 with
-        // multiplier 0.1 gives animator speed 1.
-        anim.speed = (speed > threshold) ? 0 : speed * multiplier;
+        // At or below the threshold the animation stays frozen; above it the animator runs at
+        // speed * multiplier, e.g. speed 20 with multiplier 0.1 gives animator speed 2.
+        anim.speed = (speed > threshold) ? speed * multiplier : 0;
     }
 }

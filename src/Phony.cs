@@ -512,8 +512,8 @@ public class Phony : MonoBehaviour {
 
 	public PhonyTrack TraceImprintedTrack(AudioSource target) {
 		foreach (PhonyTrack m in music) {
-			// Matches by the source's GameObject name against track IDs.
-			if (m.id == target.name) {
+			// Matches by the clip that ImprintTrack put on the source.
+			if (m.clip == target.clip) {
 				return m;
 			}
 		}

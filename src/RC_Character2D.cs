@@ -40,7 +40,7 @@ public class RC_Character2D : MonoBehaviour {
 	private float _dashSpeedMultiplier	= 100f;
 
 	/// <summary>
-	/// Set in Start to speed/size, so speed*size stays constant across Size and Speed changes.
+	/// Set in Start to speed*size, so speed*size stays constant across Size and Speed changes.
 	/// </summary>
 	private float _sizeSpeedRatio = 1;
 
@@ -121,7 +121,7 @@ public class RC_Character2D : MonoBehaviour {
 
 	void Start () {
 		// Must run before Size or Speed are set, or the ratio is the default 1 and _rb is unset.
-		_sizeSpeedRatio = _speed / _size;
+		_sizeSpeedRatio = _speed * _size;
 		_rb = GetComponent<Rigidbody2D>();
 	}
 }

@@ -163,18 +163,20 @@ public class RC_GameScreenManager : MonoBehaviour
 		//show out animation of all screens in from state
 		if (fromAnimated)
 		{
-			// Only the first screen with this state is moved. Others sharing the state are left as
-			// they are. Null when none match, which TransitionOut ignores.
-			RC_GameScreen prevScreen = GetScreenWithState(fromState);
-			TransitionOut(prevScreen);
+			foreach (RC_GameScreen prevScreen in GetScreensWithState(fromState))
+			{
+				TransitionOut(prevScreen);
+			}
 		}
 
 
 		//show in animation of all screens in to state
 		if (toAnimated)
 		{
-			RC_GameScreen newScreen = GetScreenWithState(toState);
-			TransitionIn(newScreen);
+			foreach (RC_GameScreen newScreen in GetScreensWithState(toState))
+			{
+				TransitionIn(newScreen);
+			}
 		}
 	}
 

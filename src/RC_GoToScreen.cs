@@ -12,7 +12,7 @@ public class RC_GoToScreen : MonoBehaviour
 		GetComponent<RC_GameScreen>().OnDidShow += Activate;
 	}
 	
-	private void Destroy()
+	private void OnDestroy()
 	{
 		GetComponent<RC_GameScreen>().OnDidShow -= Activate;
 	}

@@ -99,7 +99,7 @@ public class AudioTests : World
 		Assert.Throws<Exception>(() => phony.AssignChannel(phony.RegisterChannel(), phony.music[0]));
 		Assert.Contains("couldn't be found", Output(() => Assert.Null(phony.RegisterChannel("Missing"))));
 		phony.AssignChannel(phony.music[1]);
-		Assert.Same(phony.music[1], phony.TraceImprintedTrack(Add<AudioSource>("Battle")));
+		Assert.Same(phony.music[1], phony.TraceImprintedTrack(phony.FindChannel("Battle").audioSource));
 		phony.UnregisterChannel("Calm");
 		PlayerLoop.Frame();
 		Assert.True(calm.gameObject == null);

@@ -7,14 +7,14 @@ using Xunit;
 public class LooseTests : World
 {
 	[Fact]
-	public void AnimatorSpeedFollowsTheBodyUntilTheThreshold()
+	public void AnimatorStartsAboveTheThresholdAndFollowsTheBody()
 	{
 		AnimatorSpeedFromRigidbody speed = null;
 		Load(() => speed = Add<AnimatorSpeedFromRigidbody>("Wheel"));
-		speed.GetComponent<Rigidbody2D>().velocity = new Vector2(6, 8);
+		speed.GetComponent<Rigidbody2D>().velocity = new Vector2(12, 16);
 		PlayerLoop.Frame();
-		Assert.Equal(1f, speed.GetComponent<Animator>().speed, 4);
-		speed.GetComponent<Rigidbody2D>().velocity = new Vector2(16, 0);
+		Assert.Equal(2f, speed.GetComponent<Animator>().speed, 4);
+		speed.GetComponent<Rigidbody2D>().velocity = new Vector2(3, 4);
 		PlayerLoop.Frame();
 		Assert.Equal(0f, speed.GetComponent<Animator>().speed);
 	}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Audio;
 using UnityEngine.SceneManagement;
@@ -124,7 +125,7 @@ public class RcTests : World
 	[Fact]
 	public void TheCurrentStatesScreenShowsAndStateChangesMoveScreensOutAndIn()
 	{
-		RC_GameScreen menu = null, options = null;
+		RC_GameScreen menu = null, options = null, title = null;
 		CanvasGroup group = null;
 		Image shop = null;
 		var events = new List<string>();
@@ -136,6 +137,7 @@ public class RcTests : World
 			options.TransitionInType = RC_GameScreen.TransitionType.FadeInUI;
 			options.TransitionOutType = RC_GameScreen.TransitionType.FadeOutUI;
 			options.UIGroup = group = Add<CanvasGroup>("Group", options.transform);
+			title = Screen("Title", State.Options);
 			shop = Screen("Shop", State.Shopping).gameObject.AddComponent<Image>();
 			shop.gameObject.AddComponent<RectTransform>();
 			shop.GetComponent<RC_GameScreen>().TransitionInType = RC_GameScreen.TransitionType.FadeInImageUI;
@@ -154,10 +156,11 @@ public class RcTests : World
 		Assert.Equal(new[] { "will 0", "did 1" }, events);
 		Assert.Equal(-500, menu.transform.localPosition.y);
 		Assert.False(menu.gameObject.activeSelf);
+		Assert.True(title.gameObject.activeSelf);
 		RC_GameScreenManager.Instance.GoToCredits();
 		Run(0.6f);
 		Assert.Equal(0, group.alpha);
-		Assert.False(options.gameObject.activeSelf || menu.gameObject.activeSelf);
+		Assert.False(options.gameObject.activeSelf || menu.gameObject.activeSelf || title.gameObject.activeSelf);
 		RC_GameScreenManager.Instance.GoToShopping();
 		Run(0.3f);
 		Assert.InRange(shop.color.a, 0.1f, 0.9f);
@@ -202,6 +205,10 @@ public class RcTests : World
 		Assert.Equal(State.Playing, Current);
 		Run(2.5f);
 		Assert.Equal(State.LevelSelect, Current);
+		var playing = GameObject.Find("Playing");
+		Object.Destroy(playing.GetComponent<RC_GoToScreen>());
+		PlayerLoop.Frame();
+		Assert.Null(typeof(RC_GameScreen).GetField("OnDidShow", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(playing.GetComponent<RC_GameScreen>()));
 		Run(0.6f);
 		Assert.NotNull(GameObject.Find("LevelStart"));
 	}
@@ -266,12 +273,16 @@ public class RcTests : World
 	public void Character2DTurnsOnOneKeyChargesOnBothAndDashesOnRelease()
 	{
 		RC_PlayerController2D player = null;
+		RC_Character2D whale = null;
 		Load(() =>
 		{
 			Manager(State.Playing);
 			player = Add<RC_PlayerController2D>("Fish");
 			player.IsPlayerControlled = true;
 			Add<RelativeJoint2D>("Tail", player.transform);
+			whale = Add<RC_Character2D>("Whale", null, 50);
+			Set(whale, "_size", 2f);
+			Add<RelativeJoint2D>("Fin", whale.transform);
 		});
 		Rigidbody2D body = player.GetComponent<Rigidbody2D>();
 		RC_Character2D fish = player.GetComponent<RC_Character2D>();
@@ -299,6 +310,8 @@ public class RcTests : World
 		Assert.Equal(new[] { 0.5f, 6, 12, 6 }, new[] { fish.Speed, fish.TurnPower, body.mass, fish.GetComponentInChildren<RelativeJoint2D>().linearOffset.x });
 		fish.Speed = 2;
 		Assert.Equal(0.5f, fish.Size);
+		whale.Size = 2;
+		Assert.Equal(1f, whale.Speed);
 		player.IsPlayerControlled = false;
 		RC_GameManager.instance.CurrentGameState = State.PlayerSelect;
 		Run(0.5f);
