@@ -108,7 +108,9 @@ public class CharacterControllerMultiplayer : MonoBehaviour
 
 		//maintain collision between the character and platforms if moving in the 
 		//upward direction to make it feel like OnPlatform is one way
-		Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Player"), LayerMask.NameToLayer("OneWayPlatform"), GetComponent<Rigidbody2D>().velocity.y > 0);
+		foreach (Collider2D platform in FindObjectsOfType<Collider2D>())
+			if (platform.gameObject.layer == LayerMask.NameToLayer("OneWayPlatform"))
+				Physics2D.IgnoreCollision(GetComponent<Collider2D>(), platform, GetComponent<Rigidbody2D>().velocity.y > 0);
 		
 		//set the x axis input controls
 		horizontalMovement = Input.GetAxis(horizontalButtons);
@@ -116,8 +118,8 @@ public class CharacterControllerMultiplayer : MonoBehaviour
 		//apply a force or set the movement character's force
 		if(grounded == true)
 		{
-			// The one-way toggle above is set per layer pair, so it applies to every Player-layer
-			// body at once.
+			// The one-way toggle above is set per collider pair, so each player passes platforms
+			// on its own.
 			ApplyForce(horizontalMovement*MovementSpeed());
 		}
 		else if(airMovement == InAirMovementType.AppliedForce)
@@ -176,7 +178,7 @@ public class CharacterControllerMultiplayer : MonoBehaviour
 		}
 		//the player has pressed the button sonce again while in the air and there are still
 		//jumps left to perform
-		else if(Input.GetButtonDown(jumpButton) && airJumpsAllowed > airJumpsPerformed)
+		else if(Input.GetButtonDown(jumpButton) && grounded == false && airJumpsAllowed > airJumpsPerformed)
 		{
 			// grounded comes from the last FixedUpdate, so a first press just after leaving ground
 			// spends an air jump.
@@ -254,7 +256,7 @@ public class CharacterControllerMultiplayer : MonoBehaviour
 		float accelerationForce = force * acceleration;
 
 		//apply a force to the player based on the desired speed
-		GetComponent<Rigidbody2D>().AddForce(new Vector2(accelerationForce, GetComponent<Rigidbody2D>().velocity.y), ForceMode2D.Impulse);
+		GetComponent<Rigidbody2D>().AddForce(new Vector2(accelerationForce, 0), ForceMode2D.Impulse);
 
 		//maintain desired velocity
 		if ((force > 0 && GetComponent<Rigidbody2D>().velocity.x > force) || (force < 0 && GetComponent<Rigidbody2D>().velocity.x < force)) 

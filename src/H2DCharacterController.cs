@@ -159,7 +159,7 @@ public class H2DCharacterController : MonoBehaviour
             }
         }
         // air jump - additional jumps that can be configured using 'airJumpsAllowed' and 'airJumpPowerDegrades'
-        else if (Input.GetButtonDown("Jump") && airJumpsAllowed > _airJumpsPerformed)
+        else if (Input.GetButtonDown("Jump") && !_grounded && airJumpsAllowed > _airJumpsPerformed)
         {
             _airJumpsPerformed++;
 
@@ -225,9 +225,7 @@ public class H2DCharacterController : MonoBehaviour
         float scaledForce = force * acceleration;
 
         Rigidbody2D rigidBody = GetComponent<Rigidbody2D>();
-        // The impulse's y component is the current vertical velocity, so each call also adds
-        // vertical force.
-        GetComponent<Rigidbody2D>().AddForce(new Vector2(scaledForce, rigidBody.velocity.y), ForceMode2D.Impulse);
+        GetComponent<Rigidbody2D>().AddForce(new Vector2(scaledForce, 0), ForceMode2D.Impulse);
 
         // Caps horizontal velocity at the target speed in the input direction; with zero input no
         // cap applies.

@@ -34,9 +34,8 @@ public class H2DCharacterStats : MonoBehaviour
         CalculateAndSetWeight();
 
         // Get the hud
-        _hud = GameObject.Find(hudControllerName).GetComponent<H2DHudLifeBar>();
-        // GameObject.Find returning null throws before this check; the check only covers a missing
-        // H2DHudLifeBar component.
+        GameObject hudObject = GameObject.Find(hudControllerName);
+        _hud = hudObject != null ? hudObject.GetComponent<H2DHudLifeBar>() : null;
         if (_hud != null)
         {
             _hud.SetHealthBar((int)_currentHp);
@@ -57,7 +56,10 @@ public class H2DCharacterStats : MonoBehaviour
             _currentInvulnerableTime = invulverableTime;
             _canTakeDamage = false;
 
-            H2DSoundManager.instance.PlayClipByName("hurt", 1f);
+            if (H2DSoundManager.instance != null)
+            {
+                H2DSoundManager.instance.PlayClipByName("hurt", 1f);
+            }
 
             _currentHp -= amount;
             if (_hud != null)

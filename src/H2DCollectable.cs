@@ -21,8 +21,7 @@ public class H2DCollectable : MonoBehaviour
     {
         if (onlyPlayerCollectable)
         {
-            // Tag check on the collider's own GameObject; the item is destroyed only in this
-            // branch.
+            // Tag check on the collider's own GameObject.
             if (coll.gameObject.tag == "Player")
             {
                 object[] parameters = new object[] { type, amount };
@@ -38,9 +37,8 @@ public class H2DCollectable : MonoBehaviour
             if (go.GetComponent<H2DInventory>() != null)
             {
                 object[] parameters = new object[] {type, amount};
-                // In this branch the item is not destroyed, so it can be collected again on each
-                // entry.
                 go.SendMessage("CollectItem", parameters);
+                _Collected();
             }
         }
     }

@@ -107,7 +107,10 @@ public class H2DCreateFromAnimationEvent : MonoBehaviour
     {
         // Spawned objects are not parented and use identity rotation, so they stay where created
         // and ignore this object's later movement or flip.
-        Instantiate(obj, this.transform.position, Quaternion.identity);
+        if (obj != null)
+        {
+            Instantiate(obj, this.transform.position, Quaternion.identity);
+        }
     }
 
     /// <summary>

@@ -85,7 +85,7 @@ public class H2DSoundEvent : MonoBehaviour
     /// </summary>
     void OnDisable()
     {
-        if (this.onDisable)
+        if (this.onDisable && H2DSoundManager.instance != null)
         {
             // Plays through the manager's shared AudioSource, because this object's own source may
             // no longer be active while it is disabling.
@@ -120,7 +120,7 @@ public class H2DSoundEvent : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
-        if (this.onDestroyed)
+        if (this.onDestroyed && H2DSoundManager.instance != null)
         {
             // Plays through the manager for the same reason; a clip on this object's own
             // AudioSource would stop when the object is destroyed.
@@ -232,7 +232,7 @@ public class H2DSoundEvent : MonoBehaviour
     {
         // A name lookup with a linear scan on every event; names must match ids in the manager's
         // list exactly.
-        H2DSoundManager.SoundFile sound = H2DSoundManager.instance.GetSoundByName(soundEvent.soundName);
+        H2DSoundManager.SoundFile sound = H2DSoundManager.instance != null ? H2DSoundManager.instance.GetSoundByName(soundEvent.soundName) : null;
         if (sound != null)
         {
             // Settings are written onto the shared component before Play, so every event on this

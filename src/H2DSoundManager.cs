@@ -131,7 +131,13 @@ public class H2DSoundManager : MonoBehaviour
         // 0.9 to 1.1.
         _audio.pitch = soundEvent.pitch + UnityEngine.Random.Range(-soundEvent.pitchVariation, soundEvent.pitchVariation);
         
-        _audio.clip = GetSoundByName(soundEvent.soundName).file;
+        SoundFile sound = GetSoundByName(soundEvent.soundName);
+        if (sound == null)
+        {
+            Debug.LogWarning("Sound " + soundEvent.soundName + " not found in Manager");
+            return;
+        }
+        _audio.clip = sound.file;
         _audio.Play();
     }
     
@@ -140,12 +146,12 @@ public class H2DSoundManager : MonoBehaviour
         _audio.loop = soundEvent.loop;
         _audio.volume = soundEvent.volume;
         _audio.pitch = soundEvent.pitch + UnityEngine.Random.Range(-soundEvent.pitchVariation, soundEvent.pitchVariation);
-        // Compares against the lowercased sound name, so the clip restarts unless its asset name
-        // equals that lowercased form.
-        if(_audio.clip.name != soundEvent.soundName.ToLower())
+        // Restarts only when the event's sound is a different clip from the one loaded.
+        SoundFile sound = GetSoundByName(soundEvent.soundName);
+        if(sound != null && _audio.clip != sound.file)
         {
             _audio.Stop();
-            _audio.clip = GetSoundByName(soundEvent.soundName).file;
+            _audio.clip = sound.file;
             _audio.Play();
         }
     }
@@ -181,7 +187,7 @@ public class H2DSoundManager : MonoBehaviour
             if (_instance == null)
             {
                 // Lazily finds an instance in the scene for callers that run before Awake. If none
-                // exists, _instance stays null and init below throws.
+                // exists, _instance stays null and the getter returns null.
                 _instance = (H2DSoundManager)FindObjectOfType(typeof(H2DSoundManager));
 
                 if (_instance != null)
@@ -191,7 +197,10 @@ public class H2DSoundManager : MonoBehaviour
             }
             // init runs on every access so _audio is filled even when only the getter, not Awake,
             // created the instance.
-            _instance.init();
+            if (_instance != null)
+            {
+                _instance.init();
+            }
             return _instance;
         }
     }

@@ -260,11 +260,11 @@ public class Phony : MonoBehaviour {
 		if (channel == null)
 			channel = RegisterChannel (trackId);
 
-		// Non-parallel: every playing channel fades to 0 while this one fades up to its track
-		// volume, but the faded channels keep playing silently.
-		if (channel != null && !parallel) {
+		// Non-parallel: every other playing channel fades to 0 while this one fades up to its
+		// track volume, but the faded channels keep playing silently.
+		if (channel != null) {
 			foreach (Channel c in channels) {
-				if (c.audioSource.isPlaying) {
+				if (!parallel && c != channel && c.audioSource.isPlaying) {
 					LeanTween.value (c.gameObject, c.audioSource.volume, 0f, channelFade).setEase (tweenMode).setOnUpdate (c.UpdateVolume);
 				}
 			}
@@ -389,8 +389,7 @@ public class Phony : MonoBehaviour {
 		
 	public void UnregisterChannel (Channel channel)
 	{
-		// A channel with no track throws here before the check.
-		if (FindChannel (channel.track.id) == null)
+		if (!channels.Contains (channel))
 		{
 			Debug.LogError ("The channel could not be unregistered as it does not seem to be registered.");
 			return;

@@ -93,6 +93,9 @@ public class PhonyEvent : MonoBehaviour {
 	{
 		if (onTrigger)
 		{
+			// A looping sound left from an earlier entry stops looping before a new one is kept.
+			if (soundObject != null)
+				soundObject.GetComponent<AudioSource> ().loop = false;
 			if (referenceSound != string.Empty) {
 				// Only looping sounds are remembered, so exiting can stop them; an unknown ID
 				// throws here with a null reference.
@@ -124,6 +127,9 @@ public class PhonyEvent : MonoBehaviour {
 	{
 		if (onTrigger)
 		{
+			// A looping sound left from an earlier entry stops looping before a new one is kept.
+			if (soundObject != null)
+				soundObject.GetComponent<AudioSource> ().loop = false;
 			if (referenceSound != string.Empty) {
 				if (Phony.Instance.FindSound (referenceSound).loop) {
 					soundObject = Phony.Instance.PlaySound (referenceSound, transform, latch);

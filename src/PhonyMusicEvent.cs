@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-[AddComponentMenu ("Audio/Sound Event")]
+[AddComponentMenu ("Audio/Music Event")]
 public class PhonyMusicEvent : MonoBehaviour {
 
 	public string referenceTrack;

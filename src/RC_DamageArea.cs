@@ -4,7 +4,7 @@ using UnityEngine;
 /// Damage values read by the collision manager; knockback 0 to 10.
 /// </summary>
 [AddComponentMenu("Recourse/Game/Damage Area")]
-[RequireComponent(typeof(Collider))]
+[RequireComponent(typeof(Collider2D))]
 public class RC_DamageArea : MonoBehaviour {
 
 	public float damage = 1f;

@@ -45,6 +45,7 @@ public class RC_GameManager : MonoBehaviour {
 
 	private GameState		_gameState = GameState.MainMenu;
 	private GameState		_prevState = GameState.None;
+	private Coroutine		_resetTimeCoroutine;
 
 	/// <summary>
 	/// Listeners get old and new state before the fields change, so CurrentGameState still reads
@@ -272,11 +273,14 @@ public class RC_GameManager : MonoBehaviour {
 		}
 
 		SetTime ( timeScale );
-		// Also stops pending scene-load checks, since all coroutines on this object stop.
-		StopAllCoroutines ();
+		// Stops only a pending reset, so scene-load checks keep polling.
+		if ( _resetTimeCoroutine != null
+		) {
+			StopCoroutine ( _resetTimeCoroutine );
+		}
 		// Scaled by the new time scale because WaitForSeconds runs in scaled time, so the real
 		// wait equals duration.
-		StartCoroutine ( ResetTimeCoroutine ( duration * Time.timeScale ) );
+		_resetTimeCoroutine = StartCoroutine ( ResetTimeCoroutine ( duration * Time.timeScale ) );
 	}
 
 	private IEnumerator ResetTimeCoroutine ( float waitTime) {

@@ -89,6 +89,10 @@ public class AudioTests : World
 		Assert.Equal(0f, calm.volume, 3);
 		Assert.True(calm.isPlaying);
 		Assert.Equal(0.8f, phony.FindChannel("Battle").audioSource.volume, 3);
+		phony.PlayChannel("Calm", true);
+		Run(1.1f);
+		Assert.Equal(0.8f, calm.volume, 3);
+		Assert.Equal(0.8f, phony.FindChannel("Battle").audioSource.volume, 3);
 	}
 
 	[Fact]
@@ -110,6 +114,7 @@ public class AudioTests : World
 		phony.UnregisterChannel(phony.FindChannel("Calm"));
 		phony.RegisterChannel("Battle");
 		phony.RegisterChannel("Calm");
+		phony.RegisterChannel();
 		phony.UnregisterAllChannels();
 		PlayerLoop.Frame();
 		Assert.Empty(phony.GetComponentsInChildren<AudioSource>());
@@ -186,14 +191,17 @@ public class AudioTests : World
 			sensor.referenceSound = "Hum";
 			sensor.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
 			body = Body("Body", 5);
+			Body("Second", 5);
 		});
 		body.transform.position = Vector3.zero;
 		Run(0.1f);
 		AudioSource hum = Playing("Hum").Single();
 		Assert.True(hum.loop);
-		body.transform.position = new Vector3(5, 0, 0);
+		GameObject.Find("Second").transform.position = Vector3.zero;
 		Run(0.1f);
-		Assert.False(hum.loop);
+		body.transform.position = GameObject.Find("Second").transform.position = new Vector3(5, 0, 0);
+		Run(0.1f);
+		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.name == "Hum" && s.loop);
 	}
 
 	[Fact]
@@ -397,5 +405,10 @@ public class AudioTests : World
 		UnityEngine.Object.Destroy(events.gameObject);
 		PlayerLoop.Frame();
 		Assert.True(manager.IsSoundPlaying());
+		UnityEngine.Object.Destroy(manager.gameObject);
+		PlayerLoop.Frame();
+		var lamp = Add<H2DSoundEvent>("Lamp");
+		lamp.onDisable = true;
+		Assert.DoesNotContain("Exception", Output(() => lamp.enabled = false));
 	}
 }

@@ -42,6 +42,12 @@ public class H2DTests : World
 		Run(0.1f);
 		Assert.Equal(-1.5f, Velocity(hero).x);
 		Assert.True(hero.transform.localScale.x < 0);
+		hero.GetComponent<Rigidbody2D>().velocity = new Vector2(0, 30);
+		Input.SetButton("Jump", true);
+		PlayerLoop.Frame(0);
+		Assert.Equal(30, Velocity(hero).y);
+		Run(0.1f);
+		Assert.Equal(30, Velocity(hero).y);
 	}
 
 	[Fact]
@@ -132,7 +138,7 @@ public class H2DTests : World
 	}
 
 	[Fact]
-	public void CollectablesGoIntoTheInventoryAndPlayerOnlyOnesAreDestroyed()
+	public void CollectablesGoIntoTheInventoryOnceAndAreDestroyed()
 	{
 		H2DInventory player = null;
 		H2DCollectable coin = null, heart = null;
@@ -156,9 +162,8 @@ public class H2DTests : World
 			Run(0.1f);
 		}
 		Assert.True(player.HasItem(H2DCollectable.CollectableType.Coin, 2));
-		Assert.True(player.HasItem(H2DCollectable.CollectableType.Health, 2));
-		Assert.True(coin == null);
-		Assert.False(heart == null);
+		Assert.False(player.HasItem(H2DCollectable.CollectableType.Health, 2));
+		Assert.True(coin == null && heart == null);
 	}
 
 	[Fact]

@@ -146,6 +146,9 @@ public class LooseTests : World
 		Input.SetButton("P1Jump", true);
 		PlayerLoop.Frame();
 		Assert.Equal(450, body.velocity.y, 2);
+		hero.airMovement = CharacterControllerMultiplayer.InAirMovementType.AppliedForce;
+		Run(0.1f);
+		Assert.Equal(450, body.velocity.y, 2);
 	}
 
 	[Fact]
@@ -343,6 +346,11 @@ public class LooseTests : World
 		for (string shown = text.text; text.text == shown;) PlayerLoop.Frame(0.05f);
 		Assert.Equal("20.00 FPS\n40.00 Average", text.text);
 		Assert.Equal(Color.yellow.b, text.material.color.b);
+		Time.timeScale = 0;
+		PlayerLoop.Frame();
+		Time.timeScale = 1;
+		for (string shown = text.text; text.text == shown;) PlayerLoop.Frame(0.05f);
+		Assert.Equal("23.64 FPS\n34.55 Average", text.text);
 	}
 
 	[Fact]

@@ -236,6 +236,11 @@ namespace UnityEngine
 			return StartCoroutine((IEnumerator)World.Method(GetType(), methodName).Invoke(this, null));
 		}
 
+		public void StopCoroutine(Coroutine routine)
+		{
+			World.coroutines.Remove(routine);
+		}
+
 		public void StopAllCoroutines()
 		{
 			World.coroutines.RemoveAll(c => c.owner == this);

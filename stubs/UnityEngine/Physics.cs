@@ -176,11 +176,18 @@ namespace UnityEngine
 	public static class Physics2D
 	{
 		static readonly bool[,] ignored = new bool[32, 32];
+		static readonly HashSet<(Collider2D, Collider2D)> ignoredPairs = new HashSet<(Collider2D, Collider2D)>();
 		static HashSet<(Component, Component)> touching = new HashSet<(Component, Component)>();
 
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
 		{
 			ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
+		}
+
+		public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore)
+		{
+			if (ignore) { ignoredPairs.Add((collider1, collider2)); ignoredPairs.Add((collider2, collider1)); }
+			else { ignoredPairs.Remove((collider1, collider2)); ignoredPairs.Remove((collider2, collider1)); }
 		}
 
 		static IEnumerable<Collider2D> Colliders(int layerMask)
@@ -215,6 +222,7 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			Array.Clear(ignored, 0, ignored.Length);
+			ignoredPairs.Clear();
 			touching.Clear();
 		}
 
@@ -233,7 +241,7 @@ namespace UnityEngine
 				{
 					Collider2D a = flat[i], b = flat[j];
 					Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-					if ((ra != null || rb != null) && ra != rb && !ignored[a.gameObject.layer, b.gameObject.layer] && Shape.Overlap(a.shape, b.shape)) now.Add((a, b));
+					if ((ra != null || rb != null) && ra != rb && !ignored[a.gameObject.layer, b.gameObject.layer] && !ignoredPairs.Contains((a, b)) && Shape.Overlap(a.shape, b.shape)) now.Add((a, b));
 				}
 			List<Collider> solid = World.SceneComponents().OfType<Collider>().Where(c => c.enabled).ToList();
 			for (int i = 0; i < solid.Count; i++)

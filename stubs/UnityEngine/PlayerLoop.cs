@@ -380,7 +380,7 @@ namespace UnityEngine
 		public static float time { get; internal set; }
 		public static float timeScale = 1f;
 		public static float fixedDeltaTime = 0.02f;
-		internal static float unscaledDeltaTime;
+		public static float unscaledDeltaTime { get; internal set; }
 		internal static int frameCount;
 
 		internal static void Reset()

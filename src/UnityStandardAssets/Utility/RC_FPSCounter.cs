@@ -63,9 +63,9 @@ namespace UnityStandardAssets.Utility
 		void Update()
 		{
 			timeleft -= Time.deltaTime;
-			// Sums per-frame fps scaled by timeScale, so accum divided by frames is the mean over
-			// the interval, e.g. 30 frames of 1/60 s each gives 60.
-			accum += Time.timeScale/Time.deltaTime;
+			// Sums per-frame fps in real time, so accum divided by frames is the mean over the
+			// interval, e.g. 30 frames of 1/60 s each gives 60; a paused game still counts.
+			accum += 1f/Time.unscaledDeltaTime;
 			++frames;
 
 			//Interval Ended - Execute Logic
