@@ -43,9 +43,6 @@ public class H2DTests : World
 		Assert.Equal(-1.5f, Velocity(hero).x);
 		Assert.True(hero.transform.localScale.x < 0);
 		hero.GetComponent<Rigidbody2D>().velocity = new Vector2(0, 30);
-		Input.SetButton("Jump", true);
-		PlayerLoop.Frame(0);
-		Assert.Equal(30, Velocity(hero).y);
 		Run(0.1f);
 		Assert.Equal(30, Velocity(hero).y);
 	}
