@@ -14,8 +14,8 @@ public class AnimatorSpeedFromRigidbody : MonoBehaviour {
     public float multiplier = 0.1f;
  
     void Start () {
-        anim = GetComponent<Animator>() as Animator;
-        rb = GetComponent<Rigidbody2D>() as Rigidbody2D;
+        anim = GetComponent<Animator>();
+        rb = GetComponent<Rigidbody2D>();
     }
  
     void Update () {

@@ -108,13 +108,13 @@ public class GGJ_CharacterController : MonoBehaviour {
 			// state changes.
 			if(m_isHudOpen) {
 				if (!m_wasHudOpen) {
-					LeanTween.move ((RectTransform)hudCanvas.GetComponent<RectTransform> (), hudShownPosition, hudShowSpeed)
+					LeanTween.move (hudCanvas.GetComponent<RectTransform> (), hudShownPosition, hudShowSpeed)
 						.setFrom (hudHiddenPosition);
 					m_wasHudOpen = true;
 				}
 			}
 			else if(m_wasHudOpen){
-				LeanTween.move ((RectTransform)hudCanvas.GetComponent<RectTransform> (), hudHiddenPosition, hudShowSpeed)
+				LeanTween.move (hudCanvas.GetComponent<RectTransform> (), hudHiddenPosition, hudShowSpeed)
 					.setFrom (hudShownPosition);
 					m_wasHudOpen = false;
 			}	

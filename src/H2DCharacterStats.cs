@@ -73,7 +73,7 @@ public class H2DCharacterStats : MonoBehaviour
 
                 if (deadBody != null)
                 {
-                    GameObject go = (GameObject) Instantiate(deadBody, transform.position, Quaternion.identity);
+                    GameObject go = Instantiate(deadBody, transform.position, Quaternion.identity);
                     // Camera.main must carry a CameraFollow component, or this throws.
                     Camera.main.GetComponent<CameraFollow>().target = go.transform;
                     go.GetComponentInChildren<Rigidbody2D>().AddForce(pushback, ForceMode2D.Impulse);
