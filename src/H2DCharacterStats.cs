@@ -176,7 +176,6 @@ public class H2DCharacterStats : MonoBehaviour
     {
         // Pounds to kilograms; the default 88 lb gives a mass of about 39.9.
         _weightInKg = weightInLbs * 0.453592f;
-        var component = GetComponent<Rigidbody2D>();
-        component.mass = _weightInKg;
+        GetComponent<Rigidbody2D>().mass = _weightInKg;
     }
 }
