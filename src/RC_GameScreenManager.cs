@@ -354,8 +354,8 @@ public class RC_GameScreenManager : MonoBehaviour
 		}
 
 		//these actions will be called at the start and after the tween / animation completes
-		System.Action calledWhenAnimationIsDone = screen.TransitionOutStart;
-		System.Action calledWhenAnimationIsFinallyDone = screen.TransitionOutComplete;
+		System.Action calledWhenAnimationStarts = screen.TransitionOutStart;
+		System.Action calledWhenAnimationIsDone = screen.TransitionOutComplete;
 
 		//determine the time of the animation, if we want to animate
 		float transitionTime;
@@ -379,8 +379,8 @@ public class RC_GameScreenManager : MonoBehaviour
 
 		//if we are transitioning in, use the transition in callbacks
 		if (transitionIn) {
-			calledWhenAnimationIsDone = screen.TransitionInStart;
-			calledWhenAnimationIsFinallyDone = screen.TransitionInComplete;
+			calledWhenAnimationStarts = screen.TransitionInStart;
+			calledWhenAnimationIsDone = screen.TransitionInComplete;
 		}
 
 		//keep everything neat and clean!
@@ -407,9 +407,9 @@ public class RC_GameScreenManager : MonoBehaviour
 
 			// UI screens are moved through their RectTransform, other screens by local position.
 			if (screen.isUI) {
-				LeanTween.moveY(screen.gameObject.GetComponent < RectTransform > (), pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+				LeanTween.moveY(screen.gameObject.GetComponent < RectTransform > (), pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			} else {
-				LeanTween.moveLocalY(screen.gameObject, pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+				LeanTween.moveLocalY(screen.gameObject, pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			}
 			break;
 		case RC_GameScreen.TransitionType.SlideLeft:
@@ -429,9 +429,9 @@ public class RC_GameScreenManager : MonoBehaviour
 			}
 
 			if (screen.isUI) {
-				LeanTween.moveX(screen.gameObject.GetComponent < RectTransform > (), pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+				LeanTween.moveX(screen.gameObject.GetComponent < RectTransform > (), pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			} else {
-				LeanTween.moveLocalX(screen.gameObject, pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+				LeanTween.moveLocalX(screen.gameObject, pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			}
 			break;
 		case RC_GameScreen.TransitionType.SlideRight:
@@ -450,9 +450,9 @@ public class RC_GameScreenManager : MonoBehaviour
 			}
 
 			if (screen.isUI) {
-				LeanTween.moveX(screen.gameObject.GetComponent < RectTransform > (), pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+				LeanTween.moveX(screen.gameObject.GetComponent < RectTransform > (), pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			} else {
-				LeanTween.moveLocalX(screen.gameObject, pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+				LeanTween.moveLocalX(screen.gameObject, pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			}
 			break;
 		case RC_GameScreen.TransitionType.SlideUp:
@@ -472,9 +472,9 @@ public class RC_GameScreenManager : MonoBehaviour
 			}
 
 			if (screen.isUI) {
-				LeanTween.moveY(screen.gameObject.GetComponent < RectTransform > (), pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+				LeanTween.moveY(screen.gameObject.GetComponent < RectTransform > (), pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			} else {
-				LeanTween.moveLocalY(screen.gameObject, pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+				LeanTween.moveLocalY(screen.gameObject, pos, transitionTime).setFrom(startPos).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			}
 			break;
 		// The alpha goes from 0 to 1 through UpdateUIAlpha on each step. The tween is attached to
@@ -482,32 +482,32 @@ public class RC_GameScreenManager : MonoBehaviour
 		case RC_GameScreen.TransitionType.FadeInUI:
 			LeanTween.value(screen.UIGroup.gameObject, 0f, 1, transitionTime).setOnUpdate((float valueUpdated) => {
 				screen.UpdateUIAlpha(valueUpdated);
-			}).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+			}).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			break;
 		case RC_GameScreen.TransitionType.FadeOutUI:
 			LeanTween.value(screen.UIGroup.gameObject, 1, 0f, transitionTime).setOnUpdate((float valueUpdated) => {
 				screen.UpdateUIAlpha(valueUpdated);
-			}).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+			}).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			break;
 		case RC_GameScreen.TransitionType.FadeIn3D:
 			// setFrom forces the starting alpha, so a fade always starts fully clear or fully
 			// opaque, whatever the current alpha.
-			LeanTween.alpha(screen.gameObject, 1, transitionTime).setFrom(0).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+			LeanTween.alpha(screen.gameObject, 1, transitionTime).setFrom(0).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			break;
 		case RC_GameScreen.TransitionType.FadeOut3D:
-			LeanTween.alpha(screen.gameObject, 0, transitionTime).setFrom(1).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+			LeanTween.alpha(screen.gameObject, 0, transitionTime).setFrom(1).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			break;
 		case RC_GameScreen.TransitionType.FadeInTextUI:
-			LeanTween.textAlpha(screen.GetComponent < RectTransform > (), 1, transitionTime).setFrom(0).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+			LeanTween.textAlpha(screen.GetComponent < RectTransform > (), 1, transitionTime).setFrom(0).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			break;
 		case RC_GameScreen.TransitionType.FadeOutTextUI:
-			LeanTween.textAlpha(screen.GetComponent < RectTransform > (), 0, transitionTime).setFrom(1).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+			LeanTween.textAlpha(screen.GetComponent < RectTransform > (), 0, transitionTime).setFrom(1).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			break;
 		case RC_GameScreen.TransitionType.FadeInImageUI:
-			LeanTween.alpha(screen.GetComponent < RectTransform > (), 1, transitionTime).setFrom(0).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+			LeanTween.alpha(screen.GetComponent < RectTransform > (), 1, transitionTime).setFrom(0).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			break;
 		case RC_GameScreen.TransitionType.FadeOutImageUI:
-			LeanTween.alpha(screen.GetComponent < RectTransform > (), 0, transitionTime).setFrom(1).setEase(easeType).setOnComplete(calledWhenAnimationIsFinallyDone);
+			LeanTween.alpha(screen.GetComponent < RectTransform > (), 0, transitionTime).setFrom(1).setEase(easeType).setOnComplete(calledWhenAnimationIsDone);
 			break;
 		default:
 			break;
@@ -517,6 +517,6 @@ public class RC_GameScreenManager : MonoBehaviour
 		screen.gameObject.SetActive(true);
 		
 		// The start callback runs only after the tween is set up and the object activated.
-		calledWhenAnimationIsDone();
+		calledWhenAnimationStarts();
 	}
 }
