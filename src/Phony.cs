@@ -113,10 +113,10 @@ public class Phony : MonoBehaviour {
 
 		// Group names are the dictionary keys that soundMixerGroup and musicMixerGroup must match
 		// exactly, and a repeated name throws on Add.
-		AudioMixerGroup[] temp = masterMixer.FindMatchingGroups ("Master");
-		foreach (AudioMixerGroup atmp in temp) {
-			print ("Mixer: " + atmp.name);
-			mixerGroups.Add (atmp.name, atmp);
+		AudioMixerGroup[] groups = masterMixer.FindMatchingGroups ("Master");
+		foreach (AudioMixerGroup group in groups) {
+			print ("Mixer: " + group.name);
+			mixerGroups.Add (group.name, group);
 		}
 	}
 
