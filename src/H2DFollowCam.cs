@@ -18,12 +18,12 @@ public class H2DFollowCam : MonoBehaviour
         {
             // Placeholder bounds at float extremes make the clamp a no-op. If only one bound is
             // assigned, both are still replaced.
-            GameObject garbageCollectOBJ = new GameObject();
-            maxPositions = garbageCollectOBJ.transform;
+            GameObject maxBoundsObject = new GameObject();
+            maxPositions = maxBoundsObject.transform;
             maxPositions.position = new Vector3(float.MaxValue, float.MaxValue, 0.0f);
 
-            GameObject garbageCollectOBJ2 = new GameObject();
-            minPositions = garbageCollectOBJ2.transform;
+            GameObject minBoundsObject = new GameObject();
+            minPositions = minBoundsObject.transform;
             minPositions.position = new Vector3(float.MinValue, float.MinValue, 0.0f);
         }
     }
