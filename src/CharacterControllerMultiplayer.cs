@@ -108,9 +108,12 @@ public class CharacterControllerMultiplayer : MonoBehaviour
 
 		//maintain collision between the character and platforms if moving in the 
 		//upward direction to make it feel like OnPlatform is one way
+		int oneWayLayer = LayerMask.NameToLayer("OneWayPlatform");
+		Collider2D ownCollider = GetComponent<Collider2D>();
+		bool rising = GetComponent<Rigidbody2D>().velocity.y > 0;
 		foreach (Collider2D platform in FindObjectsOfType<Collider2D>())
-			if (platform.gameObject.layer == LayerMask.NameToLayer("OneWayPlatform"))
-				Physics2D.IgnoreCollision(GetComponent<Collider2D>(), platform, GetComponent<Rigidbody2D>().velocity.y > 0);
+			if (platform.gameObject.layer == oneWayLayer)
+				Physics2D.IgnoreCollision(ownCollider, platform, rising);
 		
 		//set the x axis input controls
 		horizontalMovement = Input.GetAxis(horizontalButtons);
